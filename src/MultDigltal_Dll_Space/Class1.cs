@@ -336,7 +336,7 @@
             /// A trailing odd character is dropped and an unparsable pair becomes 0. The result
             /// lives in the shared static Program.TempByte.
             /// </summary>
-            private byte[] getHexData(string strData)
+            internal static byte[] getHexData(string strData)
             {
                 Program.TempStr = strData;
                 Program.TempStr = Program.TempStr.Replace(" ", "");

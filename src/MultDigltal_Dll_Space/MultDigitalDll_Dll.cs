@@ -1201,13 +1201,13 @@ namespace MultDigltal_Dll_Space
     /// Settings kept in the XML file. The default dcoeff of 0.5 equals the coefficient used for
     /// devices that are not single.
     /// </summary>
-    class SaveMangerClass
+    public class SaveMangerClass
     {
-        internal string strWinName = "高精度数字电源";
-        internal string strIP = "192.168.1.1";
-        internal string strPort = "";
-        internal double dcoeff = 0.5;
-        internal SaveMangerClass()
+        public string strWinName = "高精度数字电源";
+        public string strIP = "192.168.1.1";
+        public string strPort = "";
+        public double dcoeff = 0.5;
+        public SaveMangerClass()
         {
 
         }

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using BX_WALKER.Class;
 using LogicalCurve.comm;
 using System.Windows.Forms;
-using ADF_Class;
 
 namespace MultDigltal_Dll_Space.MultChDigital
 {
