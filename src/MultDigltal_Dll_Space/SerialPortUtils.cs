@@ -14,6 +14,8 @@ namespace MultDigltal_Dll_Space
     {
         private static SerialPort serialPort;
 
+        private static Thread receiveThread;
+
         //接受数据时引发的委托
         public static delegateRecvInfo1 delegateRecvInfo1; //普通的
 
@@ -52,9 +54,9 @@ namespace MultDigltal_Dll_Space
                 serialPort.Open();
 
                 //不停接收串口的消息
-                Thread thread = new Thread(ReceiveThread);
-                thread.IsBackground = true;
-                thread.Start(serialPort);
+                receiveThread = new Thread(ReceiveThread);
+                receiveThread.IsBackground = true;
+                receiveThread.Start(serialPort);
 
                 bconnect = true;
             }
@@ -73,10 +75,19 @@ namespace MultDigltal_Dll_Space
             try
             {
                 bconnect = false;
-                if (serialPort != null)
+                SerialPort port = serialPort;
+                serialPort = null;
+                // The receive thread ends within its read timeout. It must end before the port is
+                // closed: Mono reads the port's file descriptor number, which the system may hand
+                // to the next socket or port once it is closed.
+                if (receiveThread != null && receiveThread != Thread.CurrentThread)
                 {
-                    serialPort.Close();
-                    serialPort = null;
+                    receiveThread.Join();
+                }
+                receiveThread = null;
+                if (port != null)
+                {
+                    port.Close();
                 }
                 return true;
             }
@@ -110,7 +121,7 @@ namespace MultDigltal_Dll_Space
             SerialPort item = o as SerialPort;
             byte[] buffer = new byte[1024];
 
-            while (item.IsOpen)
+            while (serialPort == item)
             {
                 try
                 {
@@ -137,7 +148,7 @@ namespace MultDigltal_Dll_Space
                 }
                 catch (Exception e)
                 {
-                    // Any other exception, a closed port among them, ends this thread.
+                    // Any other exception ends this thread.
                     return;
                 }
             }
