@@ -60,7 +60,7 @@ namespace MultDigltal_Dll_Space
 
                 bconnect = true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 bconnect = false;
             }
@@ -91,7 +91,7 @@ namespace MultDigltal_Dll_Space
                 }
                 return true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return false;
             }
@@ -146,7 +146,7 @@ namespace MultDigltal_Dll_Space
                 catch (TimeoutException)
                 {
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     // Any other exception ends this thread.
                     return;
