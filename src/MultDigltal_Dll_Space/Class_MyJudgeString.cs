@@ -236,6 +236,7 @@ namespace MultDigltal_Dll_Space
                 {
                     temptemp233 = "0";
                 }
+                nLedORCamera = Convert.ToInt32(temptemp233, 16);
 
                 //3外触发通道
                 string temptemp34 = strCheckContectIn.Substring(16, 2);

@@ -366,6 +366,7 @@ namespace MultDigltal_Dll_Space
         {
             string strCardAdd = "c0";
             string strCardOperate = strCmds[2, nVersion];//C
+            SetCmd(strCardOperate);
             string strCmd = cls_multChDigital.MultChParm(strCardAdd,
                 strCardOperate,
                 strTrigChanl,
@@ -454,7 +455,7 @@ namespace MultDigltal_Dll_Space
 
             // The parser's coefficient is chosen by device type: 0.1 for single and 0.5 for
             // anything else. These are the same values getCurve writes into the table header row
-            // for single and dual devices. Only the TCP parser receives this coefficient.
+            // for single and dual devices.
             if (eDevicetypeIn == eDeviceType.EDEVICETYPE_SINGLE)
             {
                 tcpIP.cls_myJudgeString.dCoff = 0.1;
@@ -464,6 +465,7 @@ namespace MultDigltal_Dll_Space
             {
                 tcpIP.cls_myJudgeString.dCoff = 0.5;
             }
+            SerialPortUtils.cls_myJudgeString.dCoff = tcpIP.cls_myJudgeString.dCoff;
             return strCmd;
         }
 
@@ -567,6 +569,8 @@ namespace MultDigltal_Dll_Space
         {
             string strCardAdd = "c0";
             string strCardOperate = strCmds[6, nVersion];
+
+            SetCmd(strCardOperate);
 
             string strCmd = cls_multChDigital.SoftTrigEnable(strCardAdd, strCardOperate, benable);
 

@@ -192,6 +192,16 @@ public class DeviceTests : IClassFixture<DeviceFixture>, IDisposable
         List<_stuPulseCurve> read2 = new List<_stuPulseCurve>();
         dll.GetFlashParm2(ref read2);
         Assert.Equal(read.Select(Describe), read2.Select(Describe));
+
+        // Over serial, for a single device (0.1 per count), with the camera mode on.
+        Assert.True(dll.UnconnectTCP());
+        Assert.True(dll.openSerialPort(device.PtyPath, "115200", "1", "None", "8"));
+        Assert.Equal("OK-M", Send(dll.MultChParm(new List<_stuPulseCurve> { Curve("Light0", 5, 10) }, eDeviceType.EDEVICETYPE_SINGLE)));
+        Assert.Equal("OK-D", Send(dll.ReadParmfromFlash(eRunMode.Led, 1, "00", eDeviceType.EDEVICETYPE_SINGLE)));
+        read = new List<_stuPulseCurve>();
+        dll.GetFlashParm(ref runMode, ref nLedORCamera, ref strCh_Trig, ref read);
+        Assert.Equal(1, nLedORCamera);
+        Assert.Equal(new[] { "Trig0 0/50", "Light0 5/10" }, read.Select(Describe));
     }
 
     [Fact]
@@ -200,14 +210,12 @@ public class DeviceTests : IClassFixture<DeviceFixture>, IDisposable
         Connect();
         List<string> listD = new List<string> { "1400", "0000" };
         List<string> listMaskD = new List<string> { "0100", "0000" };
-        // SoftTrigEnable and LianDongMode_cameraParm record no reply code, so on a new link the
-        // reply is matched with the empty code.
-        Assert.Equal("OK-", Send(dll.SoftTrigEnable(true)));
-        Assert.Equal("OK-", Send(dll.LianDongMode_cameraParm("1", listD, listMaskD)));
         Assert.Equal("OK-F", Send(dll.SaveParmInFlash()));
         Assert.Equal("OK-S", Send(dll.softwareChannelMapping(new List<int> { 2 })));
-        Assert.Equal("OK-K", Send(dll.setAutoFeedBackEnable(true)));
+        Assert.Equal("OK-P", Send(dll.SoftTrigEnable(false)));
         Assert.Equal("OK-M", Send(dll.MultChParm("1", listD, listMaskD)));
+        Assert.Equal("OK-C", Send(dll.LianDongMode_cameraParm("1", listD, listMaskD)));
+        Assert.Equal("OK-K", Send(dll.setAutoFeedBackEnable(true)));
     }
 
     [Fact]

@@ -61,6 +61,12 @@ public class FrameTests
         Assert.Equal(new[] { "0400", "0200", "0400", "0400", "0200", "0400", "0000" }, listMaskD);
         Assert.Empty(listT);
         Assert.Empty(listMaskT);
+
+        // getCurve2's start cells also hold the group and the shown delay and width.
+        List<string> listD2 = new List<string>(), listMaskD2 = new List<string>();
+        dll.ReadExcel(dll.getCurve2(Curves, eDeviceType.EDEVICETYPE_DUAL), ref trig, ref listD2, ref listMaskD2, ref listT, ref listMaskT);
+        Assert.Equal(listD, listD2);
+        Assert.Equal(listMaskD, listMaskD2);
     }
 
     [Fact]

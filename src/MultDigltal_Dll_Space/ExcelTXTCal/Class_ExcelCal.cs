@@ -46,7 +46,8 @@ namespace MultDigltal_Dll_Space.ExcelTXTCal
                     {
                         continue;
                     }
-                    int nCount = (int)Math.Round(double.Parse(list_time[j]) / dCoff, MidpointRounding.AwayFromZero);
+                    //getCurve2的起始值是delay#组数#显示Delay#显示Width，取delay
+                    int nCount = (int)Math.Round(double.Parse(list_time[j].Split('#')[0]) / dCoff, MidpointRounding.AwayFromZero);
                     int nMask = 0;
                     dic_nMask.TryGetValue(nCount, out nMask);
                     dic_nMask[nCount] = nMask | (1 << nBit);
