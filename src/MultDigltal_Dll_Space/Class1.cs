@@ -184,15 +184,11 @@
                     tbxIP = tbxIPIn;
                     tbxPort = tbxPortIn;
 
-                    // A connected previous client is closed before being replaced; one that is not
-                    // connected is just replaced.
+                    // A previous client is closed before being replaced, connected or not.
                     if (tcpClient != null)
                     {
-                        if (tcpClient.Connected)
-                        {
-                            tcpClient.Close();
-                            tcpClient = null;
-                        }
+                        tcpClient.Close();
+                        tcpClient = null;
                     }
 
                     IPEndPoint point = new IPEndPoint(address, port);
@@ -253,7 +249,10 @@
                         if (read == 0)
                         {
                             //下线,退出和这个客户端通信的子线程
-                            UnConnect();
+                            if (item == tcpClient)
+                            {
+                                UnConnect();
+                            }
                             return;
                         }
                         //读取到了字节
@@ -296,8 +295,12 @@
                     }
                     catch (Exception e)
                     {
-                        // Any exception ends this thread and closes the connection.
-                        UnConnect();
+                        // Any exception ends this thread. The connection is closed only while
+                        // it is still this thread's client, so a newer connection stays open.
+                        if (item == tcpClient)
+                        {
+                            UnConnect();
+                        }
                         return;
 
                     }

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using BX_struct_space;
 using MultDigltal_Dll_Space;
 using Xunit;
@@ -122,6 +123,10 @@ public class DeviceTests : IClassFixture<DeviceFixture>, IDisposable
     public void TcpLinkAnswersACommand()
     {
         Connect();
+        Assert.Equal("OK-F", Send(dll.SaveParmInFlash()));
+        // Connecting again: the first link's receive thread ends without closing the new one.
+        Connect();
+        Thread.Sleep(200);
         Assert.Equal("OK-F", Send(dll.SaveParmInFlash()));
         Assert.True(dll.UnconnectTCP());
         Assert.Equal("no reply", Send(dll.SaveParmInFlash()));
