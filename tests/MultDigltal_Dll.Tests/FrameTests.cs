@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using BX_struct_space;
 using MultDigltal_Dll_Space;
+using MultDigltal_Dll_Space.MultChDigital;
 using Xunit;
 
 /// <summary>
@@ -37,6 +38,9 @@ public class FrameTests
         // The lamp mask is 16 bits, low byte first; the mapping mask is one byte.
         Assert.Equal("c0" + "0400" + "4F" + "01" + "02" + "52", dll.LightsLightAll(new List<int> { 0, 9 }));
         Assert.Equal("c0" + "0300" + "53" + "82" + "D5", dll.softwareChannelMapping(new List<int> { 1, 7 }));
+        // The switch word is 16 bits too (channels 0 and 9 on).
+        List<bool> switches = Enumerable.Range(0, 10).Select(i => i % 9 == 0).ToList();
+        Assert.Equal("c0" + "0400" + "56" + "01" + "02" + "59", new Class_MultChDigital().SetSwitch("c0", "V", switches));
     }
 
     [Fact]

@@ -115,9 +115,9 @@ namespace MultDigltal_Dll_Space.MultChDigital
 
             if (bSecret)
             {
-                // When bSecret is true, the frame with its Head goes straight into
-                // MultChParm_Secret, so Head shifts every offset that method reads. The frame it
-                // returns has no Head in front.
+                // When bSecret is true, the whole frame, Head included, goes to
+                // MultChParm_Secret, which reads each field where the two-character Head leaves
+                // it.
                 strR = MultChParm_Secret(strR);
             }
 
@@ -127,16 +127,15 @@ namespace MultDigltal_Dll_Space.MultChDigital
         }
         /// <summary>
         /// Re-frames a finished MultChParm frame with a fresh random key. It reads fixed offsets
-        /// from strData, so strData must start at the command byte, with the two length bytes low
-        /// first, then the trigger channel and 4-byte groups, then a 2-char checksum. Handing it a
-        /// string that begins with Head shifts every offset.
+        /// from strData, so strData must start with the 2-char Head, then the two length bytes low
+        /// first, the command byte, the trigger channel and 4-byte groups, then a 2-char checksum.
         /// </summary>
         string MultChParm_Secret(string strData)
         {
             string Cmds = strData.Substring(0, 2);
 
-            // Substring(6, 2) falls where the trigger-channel byte sits when no head precedes the
-            // command. It goes into the checksum and is copied into the output unchanged.
+            // Substring(6, 2) is the command byte. It goes into the checksum and is copied into the
+            // output unchanged.
             string highcnc = strData.Substring(6, 2);
 
             int nLength = 0;
@@ -183,8 +182,8 @@ namespace MultDigltal_Dll_Space.MultChDigital
 
             StringBuilder stbData = new StringBuilder();
 
-            // Substring(8, 2) is the first data byte after the trigger channel. It is masked
-            // twice, first with key byte B and then with the low length byte.
+            // Substring(8, 2) is the trigger channel. It is masked twice, first with key byte B and
+            // then with the low length byte.
             string d = strData.Substring(8, 2);
             string ddd = UtilConverter.BCutEncrypt(d, strMiyaoB);
             string ee = UtilConverter.BCutEncrypt(ddd, highlenth);
@@ -282,8 +281,8 @@ namespace MultDigltal_Dll_Space.MultChDigital
 
             StringBuilder sbFinal = new StringBuilder();
 
-            // Cmds is the first two chars of strData. No Head is added here, so an encrypted frame
-            // starts at the command byte.
+            // Cmds is the first two chars of strData, the Head, so an encrypted frame keeps its
+            // Head.
             sbFinal.Append(Cmds.ToString());
             sbFinal.Append(highlenth.ToString());
             sbFinal.Append(lowlenth.ToString());
@@ -793,7 +792,8 @@ namespace MultDigltal_Dll_Space.MultChDigital
             string strCheckNum = "";
             string strSwitch = "";
             string frame_Long = "";
-            int nLength = 3;
+            // The length counts the command, a 16-bit switch word and the checksum.
+            int nLength = 4;
             int nNumber = 0;
             StringBuilder stcchSwitchon = new StringBuilder();
             string strchSwitchon;
@@ -818,8 +818,7 @@ namespace MultDigltal_Dll_Space.MultChDigital
             }
             
             strchSwitchon = stcchSwitchon.ToString();
-            // The switch state is sent as 4 hex digits, even though the length field allows only
-            // one data byte.
+            // The switch state is sent as 4 hex digits, two data bytes.
             strSwitch = cls_formatChange.Binary2Hex(strchSwitchon, 4);
             
 
@@ -827,7 +826,8 @@ namespace MultDigltal_Dll_Space.MultChDigital
             int nSwitch = int.Parse(strSwitch, System.Globalization.NumberStyles.HexNumber);
 
 
-            nNumber = nCmd + nSwitch;
+            // Both bytes of the switch word go into the checksum.
+            nNumber = nCmd + (nSwitch >> 8) + (nSwitch & 0xFF);
             strCheckNum = UtilConverter.GetCheckNum(nNumber);
 
 
