@@ -29,8 +29,8 @@ namespace MultDigltal_Dll_Space
             // serial reads is still found.
             strRecv += dataReceived;
 
-            // Fewer than seven hex characters cannot hold the 12-character acknowledgement
-            // searched for below, so wait for more data.
+            // Fewer than seven hex characters cannot hold the acknowledgement searched for
+            // below, so wait for more data.
             if (strRecv.Length <= 6)
             {
                 return false;
@@ -50,12 +50,12 @@ namespace MultDigltal_Dll_Space
             string checkNum = "";
             GetCheckNum2(tempCtrl, out checkNum);
             strbResMessage.Append(checkNum);
-            // The expected acknowledgement is six bytes written as 12 hex characters, which is why
-            // the buffer is cut 12 characters past the match.
+            // The expected acknowledgement is seven bytes written as 14 hex characters, and the
+            // buffer is cut past all of them.
             int indexHI = strRecv.IndexOf(strbResMessage.ToString());
             if (indexHI != -1)
             {
-                strRecv = strRecv.Substring(indexHI + 12);
+                strRecv = strRecv.Substring(indexHI + strbResMessage.Length);
                 return true;
             }
             else
@@ -128,11 +128,12 @@ namespace MultDigltal_Dll_Space
                         else
                         {
                             // The check covers the length field's successors up to, but not
-                            // including, the last byte of the counted payload.
-                            string checkContent = strRecv.Substring(nindex + 2 + 4, allDataLength - 2);
+                            // including, the last byte of the counted payload. A length too short
+                            // to hold the check byte fails the check.
+                            string checkContent = strRecv.Substring(nindex + 2 + 4, Math.Max(allDataLength - 2, 0));
                             string checkNum = "";
                             UtilConverter.GetCheckNum3(checkContent, out checkNum);
-                            if (checkNum == strRecv.Substring(nindex + allDataLength + 4, 2))
+                            if (allDataLength >= 2 && checkNum == strRecv.Substring(nindex + allDataLength + 4, 2))
                             {
                                 // The status byte is the last byte before the check byte: "00"
                                 // means failure and "01" means success.
@@ -149,7 +150,7 @@ namespace MultDigltal_Dll_Space
                                     if (strRecvRes == "OK-D")
                                     {
                                         list_stuCurveR.Clear();
-                                        getFalshParm(strRecv, ref eRunMode, ref nLedORCamera, ref strCh_Trig, ref list_stuCurveR);
+                                        getFalshParm(strRecv.Substring(nindex, allDataLength + 2 + 4), ref eRunMode, ref nLedORCamera, ref strCh_Trig, ref list_stuCurveR);
                                     }
                                 }
                                 // Only this frame is dropped, and any bytes after it stay for the
@@ -159,6 +160,9 @@ namespace MultDigltal_Dll_Space
                             else
                             {
                                 strRecvRes = "返回不正确 校验错误";
+                                // The spoiled frame is dropped too, so the replies after it can
+                                // still be read.
+                                strRecv = strRecv.Substring(nindex + allDataLength + 2 + 4);
                             }
                         }
 
@@ -424,12 +428,12 @@ namespace MultDigltal_Dll_Space
                     }
                     _stuPulseCurve stu = new _stuPulseCurve(0);
                     stu.strName = result[i][0];
-                    for (int j = 1; j < result[i].Count; j += 2)
+                    for (int j = 1; j + 1 < result[i].Count; j += 2)
                     {
                         _stuPulse stuData = new _stuPulse();
                         stuData.nDelay = Math.Round(double.Parse(result[i][j]), 1);
-                        // Entries are taken in pairs (start, end). An odd number of times throws,
-                        // and the catch block drops the remaining curves.
+                        // Entries are taken in pairs (start, end). A last time without its end
+                        // makes no pulse.
                         stuData.nWidth = Math.Round(double.Parse(result[i][j + 1]) - double.Parse(result[i][j]), 1);
                         stu.list_stuPulse.Add(stuData);
                     }
@@ -542,12 +546,10 @@ namespace MultDigltal_Dll_Space
                         }
                         else
                         {
-                            string checkContent = strRecv.Substring(nindex + 2 + 4, allDataLength - 2);
+                            string checkContent = strRecv.Substring(nindex + 2 + 4, Math.Max(allDataLength - 2, 0));
                             string checkNum = "";
                             UtilConverter.GetCheckNum3(checkContent, out checkNum);
-                            // The comparison runs to the end of the buffer, so any trailing bytes
-                            // cause a check error.
-                            if (checkNum == strRecv.Substring(nindex + allDataLength + 4))
+                            if (allDataLength >= 2 && checkNum == strRecv.Substring(nindex + allDataLength + 4, 2))
                             {
                                 string codeSucerr = strRecv.Substring(nindex + allDataLength + 2 + 4 - 4, 2);
                                 if (codeSucerr == "00")// 失败
@@ -573,6 +575,9 @@ namespace MultDigltal_Dll_Space
                             else
                             {
                                 strRecvRes = "返回不正确 校验错误";
+                                // The spoiled frame is dropped too, so the replies after it can
+                                // still be read.
+                                strRecv = strRecv.Substring(nindex + allDataLength + 2 + 4);
                             }
                         }
 
@@ -643,7 +648,7 @@ namespace MultDigltal_Dll_Space
                             string checkContent = strRecv.Substring(nindex + 2 + 4, allDataLength - 2);
                             string checkNum = "";
                             UtilConverter.GetCheckNum3(checkContent, out checkNum);
-                            if (checkNum == strRecv.Substring(nindex + allDataLength + 4))
+                            if (checkNum == strRecv.Substring(nindex + allDataLength + 4, 2))
                             {
                                 string codeSucerr = strRecv.Substring(nindex + allDataLength + 2 + 4 - 4, 2);
                                 if (codeSucerr == "00")// 失败
