@@ -49,10 +49,11 @@
                 XmlSerializer xmlser = new XmlSerializer(type);
                 //创建序列化的实例
 
-                TextWriter writer = new StreamWriter(fileName);
-                xmlser.Serialize(writer, obj);//序列化对象
+                using (TextWriter writer = new StreamWriter(fileName))
+                {
+                    xmlser.Serialize(writer, obj);//序列化对象
+                }
                 xmlser.Serialize(stream, obj);
-                writer.Close();
 
                 // Rewind so the reader starts at the first serialized byte, not at the end left by
                 // Serialize.

@@ -49,7 +49,6 @@ namespace MultDigltal_Dll_Space
                         StopBit = StopBits.Two;
                         break;
                 }
-                rest = true;
             }
             else
             { rest = false; }

@@ -39,5 +39,6 @@ public class SettingsTests
         Assert.Equal(7, SerialPortSource.DataBit);
 
         Assert.False(SerialPortSource.TransferData(ref baud, ref stopBit, ref blank, ref dataBit));
+        Assert.False(SerialPortSource.TransferData(ref blank, ref stopBit, ref checkBit, ref dataBit));
     }
 }
