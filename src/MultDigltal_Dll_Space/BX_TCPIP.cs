@@ -239,8 +239,6 @@
                 {
                     try
                     {
-                        if (item.Available > 0)
-                        { }
                         //将网络流作为输入流
                         NetworkStream stream = item.GetStream();
                         //从网络流中读取数据到缓冲区buffer中
@@ -269,26 +267,26 @@
                         if (cls_myJudgeString.strOper == "A")
                         {
                             string strRecvOne = sb.ToString();
-                            string strFuctioningTime = cls_myJudgeString.RecvRightString_Light(strRecvOne);
+                            string strResult = cls_myJudgeString.RecvRightString_Light(strRecvOne);
                             sb.Clear();
-                            delegateRecvLight(strRecvOne, strFuctioningTime);
+                            delegateRecvLight(strRecvOne, strResult);
 
                         }
                         else if (cls_myJudgeString.strOper == "B")
                         {
                             string strRecvOne = sb.ToString();
-                            string strFuctioningTime = cls_myJudgeString.RecvRightString_SystemParm(strRecvOne);
+                            string strResult = cls_myJudgeString.RecvRightString_SystemParm(strRecvOne);
                             sb.Clear();
-                            delegateRecvSystemParm(strRecvOne, strFuctioningTime);
+                            delegateRecvSystemParm(strRecvOne, strResult);
                         }
                         else
                         {
                             
                             string strRecvOne = sb.ToString();
-                            string strFuctioningTime = cls_myJudgeString.RecvRightString1(sb.ToString());
+                            string strResult = cls_myJudgeString.RecvRightString1(sb.ToString());
                             sb.Clear();
 
-                            this.delegateRecvInfo1(strRecvOne, strFuctioningTime);//普通的数据
+                            this.delegateRecvInfo1(strRecvOne, strResult);//普通的数据
                         }
 
 
@@ -346,11 +344,10 @@
 
                 string strTemp = string.Empty;
                 Program.TempByte = new byte[Program.TempStr.Length / 2];
-                bool blnTemp = false;
                 for (int i = 0; i < Program.TempStr.Length / 2; i++)
                 {
                     strTemp = Program.TempStr.Substring(i * 2, 2);
-                    blnTemp = byte.TryParse(strTemp, System.Globalization.NumberStyles.HexNumber, null, out Program.TempByte[i]);
+                    byte.TryParse(strTemp, System.Globalization.NumberStyles.HexNumber, null, out Program.TempByte[i]);
                 }
                 return Program.TempByte;
             }
