@@ -96,7 +96,7 @@ namespace MultDigltal_Dll_Space
         {
             // Converts the text settings into SerialPortSource's static fields, which
             // InitalSerialPort reads next. This call must stay before the open.
-            bool brlt = SerialPortSource.TransferData(ref bauValue, ref stopBit, ref checkBit, ref dataBit);
+            SerialPortSource.TransferData(ref bauValue, ref stopBit, ref checkBit, ref dataBit);
 
 
             // With a null or empty port name nothing is opened and the current flag is returned. A
@@ -183,7 +183,7 @@ namespace MultDigltal_Dll_Space
             int nlt;
 
             //判断是否为负数
-            string strGetBit = (Convert.ToInt32(striCH1_CntIn, 16) & Convert.ToInt32(("80000000")
+            string strGetBit = (Convert.ToInt32(striCH1_CntIn, 16) & Convert.ToInt32("80000000"
                 , 16)).ToString("X2");
             //判断为负数
             if (strGetBit == "80000000")
@@ -197,7 +197,7 @@ namespace MultDigltal_Dll_Space
 
             // Scales the count to degrees. For example, "2710" is 10000, and 10000 * 360 / 20000
             // gives 180.0.
-            return Convert.ToDouble((nlt * 360.0 / 20000.0));
+            return nlt * 360.0 / 20000.0;
         }
 
         /// <summary>
@@ -210,7 +210,7 @@ namespace MultDigltal_Dll_Space
             int nlt;
 
             //判断是否为负数
-            string strGetBit = (Convert.ToInt32(striCH1_CntIn, 16) & Convert.ToInt32(("80000000")
+            string strGetBit = (Convert.ToInt32(striCH1_CntIn, 16) & Convert.ToInt32("80000000"
                 , 16)).ToString("X2");
             //判断为负数
             if (strGetBit == "80000000")
@@ -225,7 +225,7 @@ namespace MultDigltal_Dll_Space
 
             // Scales by one thousandth. For example, "3E8" is 1000, which gives 1.0, and
             // "FFFFFC18" is -1000, which gives -1.0.
-            return Convert.ToDouble((nlt / 1000.0));
+            return nlt / 1000.0;
         }
 
         /// <summary>
@@ -794,7 +794,7 @@ namespace MultDigltal_Dll_Space
         }
         #endregion
 
-        #region "000"
+        #region "曲线设置参数"
 
         /// <summary>
         /// 用于调用方直接控制条纹宽度区间来设置下发网口内容
