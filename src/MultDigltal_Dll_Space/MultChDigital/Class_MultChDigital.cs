@@ -60,31 +60,31 @@ namespace MultDigltal_Dll_Space.MultChDigital
             // 4 hex chars. Otherwise indexing or Substring throws.
             for (int nLoop = 0; nLoop < listD.Count; nLoop++)
             {
-                string strLowD = listD[nLoop];
+                string strD = listD[nLoop];
                 string strMask = listMaskD[nLoop];
 
-                string strPortHighD = strLowD.Substring(0, 2);
-                string strPortLowD = strLowD.Substring(2, 2);
+                string strPortLowD = strD.Substring(0, 2);
+                string strPortHighD = strD.Substring(2, 2);
 
-                string strPortHighMask = strMask.Substring(0, 2);
-                string strPortLowMask = strMask.Substring(2, 2);
+                string strPortLowMask = strMask.Substring(0, 2);
+                string strPortHighMask = strMask.Substring(2, 2);
 
-                int nPortHighD = int.Parse(strPortHighD, System.Globalization.NumberStyles.HexNumber);
                 int nPortLowD = int.Parse(strPortLowD, System.Globalization.NumberStyles.HexNumber);
+                int nPortHighD = int.Parse(strPortHighD, System.Globalization.NumberStyles.HexNumber);
 
-                int nPortHighMask = int.Parse(strPortHighMask, System.Globalization.NumberStyles.HexNumber);
                 int nPortLowMask = int.Parse(strPortLowMask, System.Globalization.NumberStyles.HexNumber);
+                int nPortHighMask = int.Parse(strPortHighMask, System.Globalization.NumberStyles.HexNumber);
 
-                stbData.Append(strPortHighD);
                 stbData.Append(strPortLowD);
-                stbData.Append(strPortHighMask);
+                stbData.Append(strPortHighD);
                 stbData.Append(strPortLowMask);
+                stbData.Append(strPortHighMask);
 
-                nNumber += nPortHighD;
                 nNumber += nPortLowD;
+                nNumber += nPortHighD;
 
-                nNumber += nPortHighMask;
                 nNumber += nPortLowMask;
+                nNumber += nPortHighMask;
 
                 // Every channel adds two data bytes and two mask bytes to the length.
                 nLength += 4;
@@ -132,19 +132,19 @@ namespace MultDigltal_Dll_Space.MultChDigital
         /// </summary>
         string MultChParm_Secret(string strData)
         {
-            string Cmds = strData.Substring(0, 2);
+            string strHead = strData.Substring(0, 2);
 
             // Substring(6, 2) is the command byte. It goes into the checksum and is copied into the
             // output unchanged.
-            string highcnc = strData.Substring(6, 2);
+            string strCmd = strData.Substring(6, 2);
 
             int nLength = 0;
             int nNumber = 0;
 
             string jiaoYan;
 
-            int nc = int.Parse(highcnc, System.Globalization.NumberStyles.HexNumber);
-            nNumber = nNumber + nc;
+            int nCmd = int.Parse(strCmd, System.Globalization.NumberStyles.HexNumber);
+            nNumber = nNumber + nCmd;
 
             //生成随机密钥
             string strMiyao = System.Guid.NewGuid().ToString().Replace("-", "").Substring(0, 4);
@@ -162,112 +162,110 @@ namespace MultDigltal_Dll_Space.MultChDigital
 
             // The old length field is stored low byte first, so the bytes are swapped back before
             // parsing. For example, "0B00" becomes "000B", which is 11.
-            string a1 = strData.Substring(2, 2);
-            string a2 = strData.Substring(4, 2);
-            string a3 = a2 + a1;
+            string lengthLow = strData.Substring(2, 2);
+            string lengthHigh = strData.Substring(4, 2);
+            string lengthCode = lengthHigh + lengthLow;
 
-            int na3 = System.Convert.ToInt32(a3, 16);
+            int nOldLength = System.Convert.ToInt32(lengthCode, 16);
 
             // The two key bytes make the frame two bytes longer. For the 11 above, nLength is 13.
-            nLength = na3 + 2;
+            nLength = nOldLength + 2;
 
             //计算长度
-            string l = UtilConverter.Decimal2Hex(nLength, 4);
-            // Decimal2Hex gives the high byte first, so "lowlenth" actually holds the high byte
-            // and "highlenth" the low one. The final frame writes highlenth before lowlenth, so
-            // the length still goes out low byte first.
-            string lowlenth = l.Substring(0, 2);
-            string highlenth = l.Substring(2, 2);
+            string chang = UtilConverter.Decimal2Hex(nLength, 4);
+            // Decimal2Hex gives the high byte first. The final frame writes the low byte first.
+            string gaoWideChang = chang.Substring(0, 2);
+            string diWideChang = chang.Substring(2, 2);
 
 
             StringBuilder stbData = new StringBuilder();
 
             // Substring(8, 2) is the trigger channel. It is masked twice, first with key byte B and
             // then with the low length byte.
-            string d = strData.Substring(8, 2);
-            string ddd = UtilConverter.BCutEncrypt(d, strMiyaoB);
-            string ee = UtilConverter.BCutEncrypt(ddd, highlenth);
+            string strchl = strData.Substring(8, 2);
+            string strchlMiyaoB = UtilConverter.BCutEncrypt(strchl, strMiyaoB);
+            string strchlSecret = UtilConverter.BCutEncrypt(strchlMiyaoB, diWideChang);
 
-            int nnn = System.Convert.ToInt32(ee, 16);
+            int nchlSecret = System.Convert.ToInt32(strchlSecret, 16);
 
-            nNumber += nnn;
+            nNumber += nchlSecret;
 
 
-            // Only chars 2..3 of the result are sent, but the whole value ee goes into the
+            // Only chars 2..3 of the result are sent, but the whole value goes into the
             // checksum. Checking against the device has to sum it the same way.
-            stbData.Append(ee.Substring(2, 2));
+            stbData.Append(strchlSecret.Substring(2, 2));
 
 
             int nUseTime = 1;
             // Each pass takes one 4-byte group: two data bytes, then two mask bytes. The last 2
             // chars, the old checksum, are left out. The loop assumes that what follows offset 10
             // is a whole number of 8-char groups, or Substring throws.
-            for (int i = 10; i < strData.Count() - 2; )
+            for (int i = 10; i < strData.Length - 2; )
             {
-                string LD = strData.Substring(i, 2);
+                string strLowD = strData.Substring(i, 2);
                 i = i + 2;
-                string HD = strData.Substring(i, 2);
+                string strHighD = strData.Substring(i, 2);
                 i = i + 2;
                 //获取字节
-                string _LD = strData.Substring(i, 2);
+                string strLowMask = strData.Substring(i, 2);
                 i = i + 2;
-                string _HD = strData.Substring(i, 2);
+                string strHighMask = strData.Substring(i, 2);
                 i = i + 2;
 
 
                 // Both per-group keys grow by one for each group. With nLength 13 and key 0x1A2B,
                 // group 1 uses 000E and 1A2C, and group 2 uses 000F and 1A2D.
-                int tmpl = nLength + nUseTime;
+                int nLengthKey = nLength + nUseTime;
 
-                int tmpi = nMiyao + nUseTime;
+                int nMiyaoKey = nMiyao + nUseTime;
 
 
-                // PadLeft only widens the string. If nMiyao + nUseTime passes FFFF, highwide
+                // PadLeft only widens the string. If nMiyao + nUseTime passes FFFF, strMiyaoKey
                 // becomes 5 hex digits.
-                string lowwide = tmpl.ToString("X").PadLeft(4, '0');
-                string highwide = tmpi.ToString("X").PadLeft(4, '0');
+                string strLengthKey = nLengthKey.ToString("X").PadLeft(4, '0');
+                string strMiyaoKey = nMiyaoKey.ToString("X").PadLeft(4, '0');
 
                 //前八位加密
-                string s1 = HD + LD;
+                string strD = strHighD + strLowD;
 
-                string h1 = UtilConverter.BCutEncrypt(s1, highwide);
+                string strDMiyao = UtilConverter.BCutEncrypt(strD, strMiyaoKey);
 
-                string d1 = UtilConverter.BCutEncrypt(h1, lowwide);
+                string strDSecret = UtilConverter.BCutEncrypt(strDMiyao, strLengthKey);
 
-                string lowD = d1.Substring(0, 2);
-                string highD = d1.Substring(2, 2);
+                string highD = strDSecret.Substring(0, 2);
+                string lowD = strDSecret.Substring(2, 2);
 
                 //后八位加密
-                string sh1 = _HD + _LD;
+                string strMask = strHighMask + strLowMask;
 
-                string sh2 = UtilConverter.BCutEncrypt(sh1, highwide);
-
-
-                string sh3 = UtilConverter.BCutEncrypt(sh2, lowwide);
-
-                string lowmask = sh3.Substring(0, 2);
-                string highmask = sh3.Substring(2, 2);
+                string strMaskMiyao = UtilConverter.BCutEncrypt(strMask, strMiyaoKey);
 
 
+                string strMaskSecret = UtilConverter.BCutEncrypt(strMaskMiyao, strLengthKey);
+
+                string highmask = strMaskSecret.Substring(0, 2);
+                string lowmask = strMaskSecret.Substring(2, 2);
 
 
-                // The output order is highD, lowD, highmask, lowmask. The receiver expects this
-                // byte order inside each encrypted group.
-                stbData.Append(highD);
+
+
+                // Each masked word goes out low byte first, the data word before the mask word.
+                // The receiver expects this byte order inside each encrypted group.
                 stbData.Append(lowD);
-                stbData.Append(highmask);
+                stbData.Append(highD);
                 stbData.Append(lowmask);
+                stbData.Append(highmask);
 
 
-                int nhlowD = System.Convert.ToInt32(lowD, 16);
-                int nhhighD = System.Convert.ToInt32(highD, 16);
-                int nlllowD = System.Convert.ToInt32(lowmask, 16);
-                int nlhighD = System.Convert.ToInt32(highmask, 16);
+                int nHighD = System.Convert.ToInt32(highD, 16);
+                int nLowD = System.Convert.ToInt32(lowD, 16);
+                int nHighMask = System.Convert.ToInt32(highmask, 16);
+                int nLowMask = System.Convert.ToInt32(lowmask, 16);
 
-                nNumber += nhlowD;
-                nNumber += nhhighD;
-                nNumber += nlllowD;
-                nNumber += nlhighD;
+                nNumber += nHighD;
+                nNumber += nLowD;
+                nNumber += nHighMask;
+                nNumber += nLowMask;
 
 
                 nUseTime = nUseTime + 1;
@@ -281,16 +279,15 @@ namespace MultDigltal_Dll_Space.MultChDigital
 
             StringBuilder sbFinal = new StringBuilder();
 
-            // Cmds is the first two chars of strData, the Head, so an encrypted frame keeps its
-            // Head.
-            sbFinal.Append(Cmds.ToString());
-            sbFinal.Append(highlenth.ToString());
-            sbFinal.Append(lowlenth.ToString());
-            sbFinal.Append(highcnc.ToString());
-            sbFinal.Append(strMiyaoB.ToString());
-            sbFinal.Append(strMiyaoA.ToString());
+            // strHead is the first two chars of strData, so an encrypted frame keeps its Head.
+            sbFinal.Append(strHead);
+            sbFinal.Append(diWideChang);
+            sbFinal.Append(gaoWideChang);
+            sbFinal.Append(strCmd);
+            sbFinal.Append(strMiyaoB);
+            sbFinal.Append(strMiyaoA);
             sbFinal.Append(stbData.ToString());
-            sbFinal.Append(jiaoYan.ToString());
+            sbFinal.Append(jiaoYan);
 
 
             string strFinal = sbFinal.ToString();
@@ -851,10 +848,8 @@ namespace MultDigltal_Dll_Space.MultChDigital
             StringBuilder sb = new StringBuilder();
 
             string strCmd = "";
-            // The length is fixed at 0x42, and only its first byte, "42", is written, followed by
+            // The length is fixed at 0x42, and only its low byte, "42", is written, followed by
             // the select byte "00" where the high length byte would normally go.
-            string strLength = "0042";
-
             string strChooseValue = "00";//电子调焦选择延时/占空比值
             string frame_Long = "42";//长度域
             int nNumber = 0;
@@ -864,34 +859,33 @@ namespace MultDigltal_Dll_Space.MultChDigital
 
             StringBuilder sbtemp = new StringBuilder();
 
-            // list_nElePerIn must be at least as long as list_nEleIn. Despite their names,
-            // "lowWide" takes the high byte of Decimal2Hex and "highWide" the low one, so each
-            // 16-bit value is sent low byte first, the per value before the ele value.
+            // list_nElePerIn must be at least as long as list_nEleIn. Each 16-bit value is sent
+            // low byte first, the per value before the ele value.
             for (int i = 0; i < list_nEleIn.Count; i++)
             {
-                string intEleIn = UtilConverter.Decimal2Hex(list_nEleIn[i], 4);
-                string lowWideints = intEleIn.Substring(0, 2);
-                string highWideints = intEleIn.Substring(2, 2);
+                string strEleIn = UtilConverter.Decimal2Hex(list_nEleIn[i], 4);
+                string highWideints = strEleIn.Substring(0, 2);
+                string lowWideints = strEleIn.Substring(2, 2);
 
-                string EleperInt = UtilConverter.Decimal2Hex(list_nElePerIn[i], 4);
-                string lowWideElePerInt = EleperInt.Substring(0, 2);
-                string highWideElePerInt = EleperInt.Substring(2, 2);
+                string strElePerIn = UtilConverter.Decimal2Hex(list_nElePerIn[i], 4);
+                string highWideElePerInt = strElePerIn.Substring(0, 2);
+                string lowWideElePerInt = strElePerIn.Substring(2, 2);
 
-                sbtemp.Append(highWideElePerInt);
                 sbtemp.Append(lowWideElePerInt);
-                sbtemp.Append(highWideints);
+                sbtemp.Append(highWideElePerInt);
                 sbtemp.Append(lowWideints);
+                sbtemp.Append(highWideints);
 
-                int nhighWideElePerInt = int.Parse(highWideElePerInt, System.Globalization.NumberStyles.HexNumber);
                 int nlowWideElePerInt = int.Parse(lowWideElePerInt, System.Globalization.NumberStyles.HexNumber);
-                int nhighWideints = int.Parse(highWideints, System.Globalization.NumberStyles.HexNumber);
+                int nhighWideElePerInt = int.Parse(highWideElePerInt, System.Globalization.NumberStyles.HexNumber);
                 int nlowWideints = int.Parse(lowWideints, System.Globalization.NumberStyles.HexNumber);
+                int nhighWideints = int.Parse(highWideints, System.Globalization.NumberStyles.HexNumber);
 
 
-                nNumber = nNumber + nhighWideElePerInt;
                 nNumber = nNumber + nlowWideElePerInt;
-                nNumber = nNumber + nhighWideints;
+                nNumber = nNumber + nhighWideElePerInt;
                 nNumber = nNumber + nlowWideints;
+                nNumber = nNumber + nhighWideints;
 
 
             }
