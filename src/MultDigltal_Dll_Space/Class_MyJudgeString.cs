@@ -199,57 +199,55 @@ namespace MultDigltal_Dll_Space
             try
             {
                 //0分频系数
-                string temp = strCheckContectIn.Substring(2, 2);
-                string temp1 = strCheckContectIn.Substring(4, 2);
-                string temp2 = temp1 + temp;
+                string coefLow = strCheckContectIn.Substring(2, 2);
+                string coefHigh = strCheckContectIn.Substring(4, 2);
+                string coefCode = coefHigh + coefLow;
                 // This value and intFreq seed the per-record keys below. Both are read
                 // little-endian.
-                int intcoef = Convert.ToInt32(temp2, 16);
-                int beginNum = 0;
-                beginNum = intcoef;
+                int intcoef = Convert.ToInt32(coefCode, 16);
                 //1频率值
-                string temp3 = strCheckContectIn.Substring(8, 2);
-                string temp4 = strCheckContectIn.Substring(10, 2);
-                string temp5 = temp4 + temp3;
-                int intFreq = Convert.ToInt32(temp5, 16);
+                string freqLow = strCheckContectIn.Substring(8, 2);
+                string freqHigh = strCheckContectIn.Substring(10, 2);
+                string freqCode = freqHigh + freqLow;
+                int intFreq = Convert.ToInt32(freqCode, 16);
 
                 //1运行模式
-                string temptemp = strCheckContectIn.Substring(12, 2);
+                string strRunModeSecret = strCheckContectIn.Substring(12, 2);
                 // Each setting byte is decoded in two steps, first with the byte at offset 2 and
                 // then with the byte at offset 8.
-                string temptemp1 = UtilConverter.BCutEncrypt(temptemp, temp);
-                string temptemp2 = UtilConverter.BCutEncrypt(temptemp1, temp3);
-                if (temptemp2 == "0001")
+                string strRunModeHalf = UtilConverter.BCutEncrypt(strRunModeSecret, coefLow);
+                string strRunMode = UtilConverter.BCutEncrypt(strRunModeHalf, freqLow);
+                if (strRunMode == "0001")
                 {
                     eRunModeIn = eRunMode.RM_fix;
 
                 }
-                else if (temptemp2 == "0000")
+                else if (strRunMode == "0000")
                 {
                     eRunModeIn = eRunMode.RM_float;
                 }
                 //2与相机联调模式
-                string temptemp33 = strCheckContectIn.Substring(14, 2);
-                string temptemp133 = UtilConverter.BCutEncrypt(temptemp33, temp);
-                string temptemp233 = UtilConverter.BCutEncrypt(temptemp133, temp3);
-                if (temptemp233 == "0001")
+                string strLedORCameraSecret = strCheckContectIn.Substring(14, 2);
+                string strLedORCameraHalf = UtilConverter.BCutEncrypt(strLedORCameraSecret, coefLow);
+                string strLedORCamera = UtilConverter.BCutEncrypt(strLedORCameraHalf, freqLow);
+                if (strLedORCamera == "0001")
                 {
-                    temptemp233 = "1";
+                    strLedORCamera = "1";
                 }
-                else if (temptemp233 == "0000")
+                else if (strLedORCamera == "0000")
                 {
-                    temptemp233 = "0";
+                    strLedORCamera = "0";
                 }
-                nLedORCamera = Convert.ToInt32(temptemp233, 16);
+                nLedORCamera = Convert.ToInt32(strLedORCamera, 16);
 
                 //3外触发通道
-                string temptemp34 = strCheckContectIn.Substring(16, 2);
-                string temptemp134 = UtilConverter.BCutEncrypt(temptemp34, temp);
-                string temptemp234 = UtilConverter.BCutEncrypt(temptemp134, temp3);
+                string strTrigSecret = strCheckContectIn.Substring(16, 2);
+                string strTrigHalf = UtilConverter.BCutEncrypt(strTrigSecret, coefLow);
+                string strTrig = UtilConverter.BCutEncrypt(strTrigHalf, freqLow);
                 // The trigger channel is parsed with int.Parse as a decimal number. A value
                 // outside 0 to 7 makes the array lookups below throw, and the catch block swallows
                 // it.
-                strCh_Trig = temptemp234.Substring(2, 2);
+                strCh_Trig = strTrig.Substring(2, 2);
 
 
                 int index = 1;
@@ -257,28 +255,28 @@ namespace MultDigltal_Dll_Space
                 // The timing records start at offset 18, each 8 hex characters long (a delay word
                 // and a width word). The last 4 characters, the status and check bytes, are left
                 // out.
-                for (int i = 18; i < strCheckContectIn.Count() - 4; i += 8)
+                for (int i = 18; i < strCheckContectIn.Length - 4; i += 8)
                 {
                     // The keys change per record: record n uses the two seeds plus n. For example,
                     // seeds 0x0010 and 0x0020 give "0011" and "0021" for the first record.
-                    int temp6 = beginNum + index;
-                    int temp7 = intFreq + index;
+                    int nCoefKey = intcoef + index;
+                    int nFreqKey = intFreq + index;
 
-                    string SendTemp = temp6.ToString("X").PadLeft(4, '0');// 4位16进制，不足补0
-                    string SendTemp1 = temp7.ToString("X").PadLeft(4, '0');// 4位16进制，不足补0
+                    string strCoefKey = nCoefKey.ToString("X").PadLeft(4, '0');// 4位16进制，不足补0
+                    string strFreqKey = nFreqKey.ToString("X").PadLeft(4, '0');// 4位16进制，不足补0
 
-                    string temp0 = strCheckContectIn.Substring(i, 2);
-                    string temp1_1 = strCheckContectIn.Substring(i + 2, 2);
-                    string temp2_2 = temp1_1 + temp0;
-                    string temp3_3 = UtilConverter.BCutEncrypt(temp2_2, SendTemp);
-                    string temp4_4 = UtilConverter.BCutEncrypt(temp3_3, SendTemp1);
-                    strAfterDataList.Add(temp4_4);
-                    string temp5_5 = strCheckContectIn.Substring(i + 4, 2);
-                    string temp6_6 = strCheckContectIn.Substring(i + 6, 2);
-                    string temp7_7 = temp6_6 + temp5_5;
-                    string temp8_8 = UtilConverter.BCutEncrypt(temp7_7, SendTemp);
-                    string temp9_9 = UtilConverter.BCutEncrypt(temp8_8, SendTemp1);
-                    strAfterDataList.Add(temp9_9);
+                    string delayLow = strCheckContectIn.Substring(i, 2);
+                    string delayHigh = strCheckContectIn.Substring(i + 2, 2);
+                    string delaySecret = delayHigh + delayLow;
+                    string delayHalf = UtilConverter.BCutEncrypt(delaySecret, strCoefKey);
+                    string delay = UtilConverter.BCutEncrypt(delayHalf, strFreqKey);
+                    strAfterDataList.Add(delay);
+                    string widthLow = strCheckContectIn.Substring(i + 4, 2);
+                    string widthHigh = strCheckContectIn.Substring(i + 6, 2);
+                    string widthSecret = widthHigh + widthLow;
+                    string widthHalf = UtilConverter.BCutEncrypt(widthSecret, strCoefKey);
+                    string width = UtilConverter.BCutEncrypt(widthHalf, strFreqKey);
+                    strAfterDataList.Add(width);
                     index++;
                 }
 
@@ -356,44 +354,44 @@ namespace MultDigltal_Dll_Space
                 // after the insertions below.
                 for (int i = 0; i < 8; i++)// 8通道的数据准备
                 {
-                    List<string> tempp = new List<string>();
-                    List<string> tempp1 = new List<string>();
-                    tempp.Add(class_CurveName.strnamesL[chanleTemp + i]);
-                    tempp1.Add(class_CurveName.strnamesL[chanleTemp + i]);
-                    result.Add(tempp);
-                    result.Add(tempp1);
+                    List<string> listLTime = new List<string>();
+                    List<string> listLLevel = new List<string>();
+                    listLTime.Add(class_CurveName.strnamesL[chanleTemp + i]);
+                    listLLevel.Add(class_CurveName.strnamesL[chanleTemp + i]);
+                    result.Add(listLTime);
+                    result.Add(listLLevel);
 
-                    List<string> tempp2 = new List<string>();
-                    List<string> tempp3 = new List<string>();
-                    tempp2.Add(class_CurveName.strnamesT[chanleTemp + i]);
-                    tempp3.Add(class_CurveName.strnamesT[chanleTemp + i]);
-                    result.Add(tempp2);
-                    result.Add(tempp3);
+                    List<string> listTTime = new List<string>();
+                    List<string> listTLevel = new List<string>();
+                    listTTime.Add(class_CurveName.strnamesT[chanleTemp + i]);
+                    listTLevel.Add(class_CurveName.strnamesT[chanleTemp + i]);
+                    result.Add(listTTime);
+                    result.Add(listTLevel);
                 }
                 for (int j = 0; j < delayDataList.Count; j++)  //一共delayDataList.Count个有数据的通道
                 {
-                    string m1 = strWidthDataList[j].Substring(0, 2);
-                    string m2 = strWidthDataList[j].Substring(2, 2);
-                    string mresult = m2 + m1;
+                    string maskLow = strWidthDataList[j].Substring(0, 2);
+                    string maskHigh = strWidthDataList[j].Substring(2, 2);
+                    string maskCode = maskHigh + maskLow;
 
                     // The width word is a 16-bit channel mask. Bit k set means channel k changes
                     // level at this delay. Only k below 8 has a slot in result, so a higher bit
                     // makes the index go out of range.
-                    string rrr = Convert.ToString(Convert.ToInt32(mresult, 16), 2).PadLeft(16, '0');
-                    for (int k = 0; k < rrr.Length; k++)
+                    string maskBits = Convert.ToString(Convert.ToInt32(maskCode, 16), 2).PadLeft(16, '0');
+                    for (int k = 0; k < maskBits.Length; k++)
                     {
-                        if (rrr[15 - k] == '1') // 如果使能该通道就对数据采集
+                        if (maskBits[15 - k] == '1') // 如果使能该通道就对数据采集
                         {
-                            List<string> ss = result[k * 2];
-                            ss.Add(delayDataList[j].ToString());
-                            result[k * 2] = ss;
+                            List<string> listTime = result[k * 2];
+                            listTime.Add(delayDataList[j].ToString());
+                            result[k * 2] = listTime;
 
-                            List<string> ss1 = result[k * 2 + 1];
-                            int countnum = ss1.Count % 2;
+                            List<string> listLevel = result[k * 2 + 1];
+                            int countnum = listLevel.Count % 2;
                             // The markers alternate "0G0" and "1G0" per channel, tracking each
                             // rising and falling edge.
-                            ss1.Add(countnum.ToString() + "G0");
-                            result[k * 2 + 1] = ss1;
+                            listLevel.Add(countnum.ToString() + "G0");
+                            result[k * 2 + 1] = listLevel;
                         }
                     }
                 }
@@ -406,14 +404,13 @@ namespace MultDigltal_Dll_Space
                 result.Insert(0, strXishu);
 
                 //触发通道
-                int tempTrigData = int.Parse(strCh_Trig);
                 List<string> strTrigValueT = new List<string>();
                 List<string> strTrigValueL = new List<string>();
-                strTrigValueT.Add(class_CurveName.strnameTrig[tempTrigData]);
+                strTrigValueT.Add(class_CurveName.strnameTrig[trigChanle]);
                 strTrigValueT.Add("0");
                 // The trigger curve is fixed: one pulse from time 0 with width 50.
                 strTrigValueT.Add("50");
-                strTrigValueL.Add(class_CurveName.strnameTrig[tempTrigData]);
+                strTrigValueL.Add(class_CurveName.strnameTrig[trigChanle]);
                 strTrigValueL.Add("1G0");
                 strTrigValueL.Add("0G0");
                 result.Insert(1, strTrigValueT);
@@ -450,21 +447,21 @@ namespace MultDigltal_Dll_Space
         /// 2进行异或运算：返回字符串
         /// 3转换为16进制字符串
         /// </summary>
-        void GetCheckNum2(string checkNum, out string CheckNum)
+        void GetCheckNum2(string checkContent, out string CheckNum)
         {
             try
             {
-                List<string> Aray = new List<string>();
-                for (int x = 0; x < checkNum.Length; x += 2)
+                List<string> listBytes = new List<string>();
+                for (int x = 0; x < checkContent.Length; x += 2)
                 {
-                    Aray.Add(checkNum.Substring(x, 2));
+                    listBytes.Add(checkContent.Substring(x, 2));
                 }
-                int Num = 0;
-                for (int k = 0; k < Aray.Count; k++)
+                int nCheck = 0;
+                for (int k = 0; k < listBytes.Count; k++)
                 {
-                    Num = Num ^ Convert.ToInt32(Aray[k], 16);
+                    nCheck = nCheck ^ Convert.ToInt32(listBytes[k], 16);
                 }
-                CheckNum = Num.ToString("X2");
+                CheckNum = nCheck.ToString("X2");
             }
             catch (Exception)
             {
@@ -561,12 +558,12 @@ namespace MultDigltal_Dll_Space
                                     strRecvRes = string.Format("OK-{0}", strOper);
                                     // The payload without its status byte is one brightness byte
                                     // per channel. For example, "64" gives 100.
-                                    string tempChanleNum = strRecv.Substring(nindex + 2 + 4 + 2, allDataLength - 4 - 2);
-                                    for (int i = 0; i < tempChanleNum.Count(); i += 2)
+                                    string strLights = strRecv.Substring(nindex + 2 + 4 + 2, allDataLength - 4 - 2);
+                                    for (int i = 0; i < strLights.Length; i += 2)
                                     {
-                                        string DD = tempChanleNum.Substring(i , 2);// 内部
-                                        int DD2 = System.Convert.ToInt32(DD, 16);
-                                        list_nlights.Add(DD2);
+                                        string strLight = strLights.Substring(i , 2);// 内部
+                                        int nLight = System.Convert.ToInt32(strLight, 16);
+                                        list_nlights.Add(nLight);
                                     }
                                 }
                                 // The whole buffer is cleared, not just this frame.
@@ -705,7 +702,7 @@ namespace MultDigltal_Dll_Space
 
             string strRunMode = strrecvData.Substring(offset, 2);
             offset += 2;
-            string strLampSwitch = strrecvData.Substring(offset, 2);
+            string strTrigSwitch = strrecvData.Substring(offset, 2);
             offset += 2;
             string strTriggerMode = strrecvData.Substring(offset, 2);
             offset += 2;
@@ -717,7 +714,7 @@ namespace MultDigltal_Dll_Space
             offset += 2;
             // The lamp mask is little-endian on the wire, so the high byte is placed first before
             // parsing.
-            string strLampSwitch2 = strLampHSwitch + strLampLSwitch;
+            string strLampSwitch = strLampHSwitch + strLampLSwitch;
 
 
 
@@ -730,13 +727,13 @@ namespace MultDigltal_Dll_Space
             {
                 eRunModeIn = eRunMode.RM_fix;
             }
-            string strTrigSwitc2 = Convert.ToString(Convert.ToInt32(strLampSwitch, 16), 2);
+            string strTrigSwitchBits = Convert.ToString(Convert.ToInt32(strTrigSwitch, 16), 2);
             // Reading MSB-first while inserting at the front reverses the order, so index i holds
             // bit i. For example, 0x05 gives 1,0,1,0,0,0,0,0.
-            char[] tempNum = strTrigSwitc2.PadLeft(8, '0').ToArray();// 反向赋值
-            for (int i = 0; i < tempNum.Count(); i++)
+            char[] cTrigSwitch = strTrigSwitchBits.PadLeft(8, '0').ToArray();// 反向赋值
+            for (int i = 0; i < cTrigSwitch.Length; i++)
             {
-                if (tempNum[i] == '0')
+                if (cTrigSwitch[i] == '0')
                 {
                     list_TrigSwitchIn.Insert(0, 0);
                 }
@@ -764,11 +761,11 @@ namespace MultDigltal_Dll_Space
                 eTriggerPolarIn = EPloarMode.DOWN;
             }
 
-            string strLamp2 = Convert.ToString(Convert.ToInt32(strLampSwitch2, 16), 2);
-            char[] tempNum1 = strLamp2.PadLeft(16, '0').ToArray();// 反向赋值
-            for (int i = 0; i < tempNum1.Count(); i++)
+            string strLampSwitchBits = Convert.ToString(Convert.ToInt32(strLampSwitch, 16), 2);
+            char[] cLampSwitch = strLampSwitchBits.PadLeft(16, '0').ToArray();// 反向赋值
+            for (int i = 0; i < cLampSwitch.Length; i++)
             {
-                if (tempNum1[i] == '0')
+                if (cLampSwitch[i] == '0')
                 {
                     list_nLampSwitchIn.Insert(0, 0);
                 }
