@@ -234,7 +234,7 @@ namespace MultDigltal_Dll_Space
             try
             {
                 string strFH, EndTag, strCommandCode;
-                string LightModeNum = "0D0A"; //结束符
+                string strEndChar = "0D0A"; //结束符
                 string tempChanleNum;
                 UtilConverter.ASCITOHex(ChanleNum, out tempChanleNum);
                 UtilConverter.ASCITOHex("$", out strFH);
@@ -245,7 +245,7 @@ namespace MultDigltal_Dll_Space
                 string strCheckNumValue;
                 string strCheckConect = strCommandCode + tempChanleNum;
                 UtilConverter.GetCheckNum(strCheckConect, out strCheckNumValue);  //校验
-                Datapack = Datapack + strCheckNumValue + LightModeNum;
+                Datapack = Datapack + strCheckNumValue + strEndChar;
             }
             catch (Exception)
             {
