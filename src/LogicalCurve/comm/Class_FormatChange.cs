@@ -67,8 +67,7 @@
                 // place: channels {0,3} with 8 give "00001001". A channel that is negative or not
                 // below totalChNum throws IndexOutOfRangeException; duplicate channels are
                 // harmless.
-                string strTemp="0";
-                string strtemp = strTemp.PadLeft(totalChNum, '0');
+                string strtemp = "0".PadLeft(totalChNum, '0');
                 char[] cArray;
                 cArray = strtemp.ToCharArray();
                 for (int i = 0; i < list_nCh.Count;i++)
