@@ -374,9 +374,9 @@ namespace MultDigltal_Dll_Space
                     string maskHigh = strWidthDataList[j].Substring(2, 2);
                     string maskCode = maskHigh + maskLow;
 
-                    // The width word is a 16-bit channel mask. Bit k set means channel k changes
-                    // level at this delay. Only k below 8 has a slot in result, so a higher bit
-                    // makes the index go out of range.
+                    // The width word is a 16-bit channel mask. Bit k set means the k-th pair of
+                    // lists in result changes level at this delay: bit 2i is the i-th Light pair
+                    // and bit 2i+1 the i-th TG pair, so each of the 16 bits has its pair.
                     string maskBits = Convert.ToString(Convert.ToInt32(maskCode, 16), 2).PadLeft(16, '0');
                     for (int k = 0; k < maskBits.Length; k++)
                     {
